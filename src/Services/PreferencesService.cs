@@ -73,7 +73,7 @@ public sealed class PreferencesService : IPreferencesService
         => SaveAsync(Current.With(frequency: freq, times: times ?? freq.DefaultTimes()), ct);
 
     public Task SetEnabledAsync(bool enabled, CancellationToken ct = default)
-        => SaveAsync(Current.With(enabled: enabled), ct);
+        => SaveAsync(Current.With(notificationsEnabled: enabled), ct);
 
     public Task SetOnboardingCompleteAsync(bool complete, CancellationToken ct = default)
         => SaveAsync(Current.With(onboardingComplete: complete), ct);
@@ -121,7 +121,8 @@ public sealed class PreferencesService : IPreferencesService
         null, null,
         NotificationFrequency.ThreeTimes,
         NotificationFrequencyExtensions.DefaultTimes(NotificationFrequency.ThreeTimes),
-        NotificationsEnabled: true,
-        OnboardingComplete: false,
-        LastWordIndex: 0);
+        notificationsEnabled: true,
+        onboardingComplete: false,
+        lastWordIndex: 0,
+        lastShownAt: null);
 }

@@ -92,6 +92,14 @@ public sealed partial class OnboardingViewModel : ObservableObject
     /// <summary>Tüm diller — adım 0/1'de grid'de gösterilir.</summary>
     public IReadOnlyList<LanguageItem> AllLanguages => LanguageExtensions.All;
 
+    /// <summary>Adımın seçimi yapıldıysa ileri gidilebilir; son adımda her zaman.</summary>
+    public bool CanGoNext => Step switch
+    {
+        0 => Native is not null,
+        1 => Target is not null,
+        _ => true
+    };
+
     /// <summary>"Custom seçeneği" durumunda Times listesi editable.</summary>
     public bool IsCustom => Frequency == NotificationFrequency.Custom;
 
