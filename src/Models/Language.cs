@@ -38,5 +38,5 @@ public static class LanguageExtensions
     /// The language whose Code is the given one; an unknown code throws.
     /// </summary>
     public static Language FromCode(this string code)
-        => Enum.GetValues<Language>().First(l => l.Code() == code);
+        => All.First(item => item.Code == code).Lang;
 }

@@ -11,9 +11,6 @@ namespace MinoMex.Desktop.Tests;
 
 public class OnboardingViewModelTests
 {
-    private static PreferencesService Prefs(TempFolder folder)
-        => new(NullLogger<PreferencesService>.Instance, folder.Path);
-
     private static OnboardingViewModel Wizard(PreferencesService prefs)
         => new(prefs, NullLogger<OnboardingViewModel>.Instance);
 
@@ -21,7 +18,7 @@ public class OnboardingViewModelTests
     public async Task Three_steps_save_languages_frequency_and_complete()
     {
         using var folder = new TempFolder();
-        var vm = Wizard(Prefs(folder));
+        var vm = Wizard(folder.Preferences());
         var completed = false;
         vm.OnCompleted += (_, _) => completed = true;
 
@@ -36,7 +33,7 @@ public class OnboardingViewModelTests
         vm.PickFrequencyCommand.Execute(NotificationFrequency.Once);
         await vm.NextCommand.ExecuteAsync(null);
 
-        var saved = Prefs(folder).Current;
+        var saved = folder.Preferences().Current;
         Assert.Equal(Language.Turkish, saved.Native);
         Assert.Equal(Language.English, saved.Target);
         Assert.Equal(NotificationFrequency.Once, saved.Frequency);
@@ -49,10 +46,10 @@ public class OnboardingViewModelTests
     public async Task A_half_done_profile_resumes_at_its_step()
     {
         using var folder = new TempFolder();
-        var prefs = Prefs(folder);
+        var prefs = folder.Preferences();
         await prefs.SetNativeAsync(Language.English);
 
-        var vm = Wizard(Prefs(folder));
+        var vm = Wizard(folder.Preferences());
 
         Assert.Equal(1, vm.Step);
         Assert.Equal(Language.English, vm.Native);
@@ -63,7 +60,7 @@ public class OnboardingViewModelTests
     public async Task Custom_times_are_normalized_and_saved()
     {
         using var folder = new TempFolder();
-        var prefs = Prefs(folder);
+        var prefs = folder.Preferences();
         await prefs.SetNativeAsync(Language.Turkish);
         await prefs.SetTargetAsync(Language.English);
         await prefs.SetFrequencyAsync(NotificationFrequency.Hourly);
@@ -78,7 +75,7 @@ public class OnboardingViewModelTests
         await vm.NextCommand.ExecuteAsync(null);
 
         Assert.Equal(["09:05"], vm.CustomTimes);
-        var saved = Prefs(folder).Current;
+        var saved = folder.Preferences().Current;
         Assert.Equal(NotificationFrequency.Custom, saved.Frequency);
         Assert.Equal(["09:05"], saved.Times);
     }

@@ -3,8 +3,6 @@
  */
 using System.IO;
 using MinoMex.Desktop.Models;
-using MinoMex.Desktop.Services;
-using Microsoft.Extensions.Logging.Abstractions;
 
 namespace MinoMex.Desktop.Tests;
 
@@ -16,7 +14,7 @@ public class PreferencesServiceTests
         using var folder = new TempFolder();
         File.WriteAllText(Path.Combine(folder.Path, "preferences.json"), "not json {");
 
-        var p = new PreferencesService(NullLogger<PreferencesService>.Instance, folder.Path).Current;
+        var p = folder.Preferences().Current;
 
         Assert.Null(p.Native);
         Assert.Null(p.Target);
@@ -30,10 +28,10 @@ public class PreferencesServiceTests
     public async Task An_empty_level_is_stored_as_none()
     {
         using var folder = new TempFolder();
-        var prefs = new PreferencesService(NullLogger<PreferencesService>.Instance, folder.Path);
+        var prefs = folder.Preferences();
         await prefs.SetLevelAsync("B1");
         await prefs.SetLevelAsync("");
 
-        Assert.Null(new PreferencesService(NullLogger<PreferencesService>.Instance, folder.Path).Current.Level);
+        Assert.Null(folder.Preferences().Current.Level);
     }
 }

@@ -3,7 +3,6 @@
  * read back from the same folder hold.
  */
 using MinoMex.Desktop.Models;
-using MinoMex.Desktop.Services;
 using MinoMex.Desktop.ViewModels;
 using Microsoft.Extensions.Logging.Abstractions;
 
@@ -15,7 +14,7 @@ public class SettingsViewModelTests
     public async Task Every_command_is_saved()
     {
         using var folder = new TempFolder();
-        var prefs = new PreferencesService(NullLogger<PreferencesService>.Instance, folder.Path);
+        var prefs = folder.Preferences();
         var vm = new SettingsViewModel(prefs, NullLogger<SettingsViewModel>.Instance);
 
         await vm.PickNativeCommand.ExecuteAsync(Language.English);
@@ -32,7 +31,7 @@ public class SettingsViewModelTests
         // queues behind those, so the file is whole when it is read.
         await prefs.SaveAsync(prefs.Current);
 
-        var saved = new PreferencesService(NullLogger<PreferencesService>.Instance, folder.Path).Current;
+        var saved = folder.Preferences().Current;
         Assert.Equal(Language.English, saved.Native);
         Assert.Equal(Language.Turkish, saved.Target);
         Assert.Equal(NotificationFrequency.Custom, saved.Frequency);

@@ -12,7 +12,7 @@ public class WordSchedulerServiceTests
 {
     private static async Task<PreferencesService> ReadyPrefs(TempFolder folder, NotificationFrequency freq, IReadOnlyList<string>? times = null)
     {
-        var prefs = new PreferencesService(NullLogger<PreferencesService>.Instance, folder.Path);
+        var prefs = folder.Preferences();
         await prefs.SetNativeAsync(Language.Turkish);
         await prefs.SetTargetAsync(Language.English);
         await prefs.SetFrequencyAsync(freq, times);
@@ -35,7 +35,7 @@ public class WordSchedulerServiceTests
         await Scheduler(prefs, words, notifier).ShowTodayAsync(Language.English, Language.Turkish, CancellationToken.None);
 
         Assert.Equal([words.WordAt(Language.English, Language.Turkish, 3)!], notifier.Shown);
-        var saved = new PreferencesService(NullLogger<PreferencesService>.Instance, folder.Path).Current;
+        var saved = folder.Preferences().Current;
         Assert.Equal(3, saved.LastWordIndex);
         Assert.NotNull(saved.LastShownAt);
     }
@@ -51,7 +51,7 @@ public class WordSchedulerServiceTests
         await Scheduler(prefs, noWords, notifier).ShowTodayAsync(Language.English, Language.Turkish, CancellationToken.None);
 
         Assert.Empty(notifier.Shown);
-        var saved = new PreferencesService(NullLogger<PreferencesService>.Instance, folder.Path).Current;
+        var saved = folder.Preferences().Current;
         Assert.Equal(0, saved.LastWordIndex);
         Assert.Null(saved.LastShownAt);
     }
