@@ -1,7 +1,7 @@
 /*
  * Keeps the learner's preferences as one immutable record, loaded once from a JSON file in the
- * local app-data folder and rewritten in full on every change. Each setter builds a new record
- * from Current with one field replaced and passes it to SaveAsync. SaveAsync swaps Current, writes
+ * local app-data folder and rewritten in full on every change. Each setter, one at a time, builds a
+ * new record from Current with one field replaced and passes it to SaveAsync. SaveAsync swaps Current, writes
  * the file and raises Changed while holding a single-entry semaphore, so writes never interleave.
  * Readers such as the scheduler just read Current and see the newest record as soon as it is
  * assigned.
@@ -22,6 +22,10 @@ public sealed class PreferencesService : IPreferencesService
     /// Admits one save at a time, because each save truncates and rewrites the same file.
     /// </summary>
     private readonly SemaphoreSlim _gate = new(1, 1);
+    /// <summary>
+    /// Admits one setter at a time, so each builds its copy from the Current the previous one saved.
+    /// </summary>
+    private readonly SemaphoreSlim _updateGate = new(1, 1);
 
     public UserPreferences Current { get; private set; }
 
@@ -60,38 +64,51 @@ public sealed class PreferencesService : IPreferencesService
     }
 
     public Task SetNativeAsync(Language lang, CancellationToken ct = default)
-        => SaveAsync(Current.With(native: lang), ct);
+        => UpdateAsync(p => p.With(native: lang), ct);
 
     public Task SetTargetAsync(Language lang, CancellationToken ct = default)
-        => SaveAsync(Current.With(target: lang), ct);
+        => UpdateAsync(p => p.With(target: lang), ct);
 
     /// <summary>
     /// Passing no times resets them to the new frequency's own defaults instead of keeping the old
     /// list.
     /// </summary>
     public Task SetFrequencyAsync(NotificationFrequency freq, IReadOnlyList<string>? times = null, CancellationToken ct = default)
-        => SaveAsync(Current.With(frequency: freq, times: times ?? freq.DefaultTimes()), ct);
+        => UpdateAsync(p => p.With(frequency: freq, times: times ?? freq.DefaultTimes()), ct);
 
     public Task SetEnabledAsync(bool enabled, CancellationToken ct = default)
-        => SaveAsync(Current.With(notificationsEnabled: enabled), ct);
+        => UpdateAsync(p => p.With(notificationsEnabled: enabled), ct);
 
     public Task SetOnboardingCompleteAsync(bool complete, CancellationToken ct = default)
-        => SaveAsync(Current.With(onboardingComplete: complete), ct);
+        => UpdateAsync(p => p.With(onboardingComplete: complete), ct);
 
     public Task SetLastWordIndexAsync(int index, CancellationToken ct = default)
-        => SaveAsync(Current.With(lastWordIndex: index), ct);
+        => UpdateAsync(p => p.With(lastWordIndex: index), ct);
 
     public Task SetLastShownAtAsync(DateTimeOffset when, CancellationToken ct = default)
-        => SaveAsync(Current.With(lastShownAt: when), ct);
+        => UpdateAsync(p => p.With(lastShownAt: when), ct);
 
     public Task SetLevelAsync(string? level, CancellationToken ct = default)
     {
         // An empty level is stored as null, and the word service treats both as all levels, so
         // this keeps one form for that choice.
         var normalized = string.IsNullOrEmpty(level) ? null : level;
-        return SaveAsync(new UserPreferences(
-            Current.Native, Current.Target, Current.Frequency, Current.Times,
-            Current.NotificationsEnabled, Current.OnboardingComplete, Current.LastWordIndex, Current.LastShownAt, normalized), ct);
+        return UpdateAsync(p => new UserPreferences(
+            p.Native, p.Target, p.Frequency, p.Times,
+            p.NotificationsEnabled, p.OnboardingComplete, p.LastWordIndex, p.LastShownAt, normalized), ct);
+    }
+
+    private async Task UpdateAsync(Func<UserPreferences, UserPreferences> change, CancellationToken ct)
+    {
+        await _updateGate.WaitAsync(ct).ConfigureAwait(false);
+        try
+        {
+            await SaveAsync(change(Current), ct).ConfigureAwait(false);
+        }
+        finally
+        {
+            _updateGate.Release();
+        }
     }
 
     private UserPreferences Load()
