@@ -154,8 +154,8 @@ public sealed class WordService : IWordService
 
         try
         {
-            var bytes = File.ReadAllText(path);
-            var pack = JsonSerializer.Deserialize<WordPack>(bytes, _jsonOptions) ?? WordPack.Empty;
+            var json = File.ReadAllText(path);
+            var pack = JsonSerializer.Deserialize<WordPack>(json, _jsonOptions) ?? WordPack.Empty;
             _cache[key] = pack;
             _logger.LogInformation("Yüklendi: {Path} ({Count} kelime)", path, pack.Count);
             return pack;
