@@ -109,14 +109,14 @@ public sealed class NotificationService : INotificationService, IDisposable
             return;
         }
 
-        if (!dict.TryGetValue("target", out var code) ||
-            !dict.TryGetValue("native", out var codeNative))
+        if (!dict.TryGetValue("target", out var targetCode) ||
+            !dict.TryGetValue("native", out var nativeCode))
         {
             return;
         }
 
-        Language target = code.FromCode();
-        Language native = codeNative.FromCode();
+        Language target = targetCode.FromCode();
+        Language native = nativeCode.FromCode();
 
         // Only the id comes from the toast, so handlers get an entry whose text fields are fixed
         // "?" values.
